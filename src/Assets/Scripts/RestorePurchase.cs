@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class RestorePurchase : MonoBehaviour {
+
+    public PurchaseManager IAP;
+
+    public void Click()
+    {
+        IAP.RestorePurchases();
+    }
+}

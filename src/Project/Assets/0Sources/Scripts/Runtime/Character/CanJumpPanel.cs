@@ -1,0 +1,37 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Quest1.Character;
+
+
+/// <summary>
+/// Панелька, что мы можем прыгнуть
+/// </summary>
+public class CanJumpPanel : MonoBehaviour {
+
+	private Image image;
+
+	public Sprite UnlimJumpSprite;
+
+	// Use this for initialization
+	void Start () {
+		image = GetComponent<Image>();
+		image.enabled = false;
+	}
+	
+	void OnDestroy () {
+		CommonEvents.Jump -= JumpHandler;
+		CommonEvents.GetJumpEnergy -= JumpEnergyHandler;
+	}
+	
+	private void JumpEnergyHandler (int e) {
+		image.enabled = false;
+		
+	}
+	
+	private void JumpHandler () {
+		if(CharacterMotions.UnlimJump) {
+			return;
+	 	}
+		image.enabled = false;
+	}
+}

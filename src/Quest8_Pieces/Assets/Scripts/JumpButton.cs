@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class JumpButton : MonoBehaviour
+{
+    public void OnClick()
+    {
+        CommonEvents.OnJump();
+    }
+}
