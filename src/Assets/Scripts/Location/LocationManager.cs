@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Common.Managers;
-using Common.Serializable;
-using Common.DataFile;
 using Quest1;
 
 namespace Quest1.Location

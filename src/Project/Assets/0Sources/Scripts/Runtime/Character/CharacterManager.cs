@@ -10,14 +10,14 @@ namespace Quest1.Character
 
 		public const char CLASS_DELIMITER = '_';
 
-		private Common.Managers.ResourceDownloadManagerUnity resourceDownloadManagerUnity;
+		private global::Common.Managers.ResourceDownloadManagerUnity resourceDownloadManagerUnity;
 
-		public void Init(Common.Managers.ResourceDownloadManagerUnity resMan) {
+		public void Init(global::Common.Managers.ResourceDownloadManagerUnity resMan) {
 			if (resMan == null) return;
 			if (resMan.GetSourceInfo(SOURCE) != null) return; // уже добавляли
 			resourceDownloadManagerUnity = resMan;
 			Debug.Log("Initialize CharacterManager");
-			Common.Managers.ResourceDownloadManager.SourceInfo info = new Common.Managers.ResourceDownloadManager.SourceInfo();
+			global::Common.Managers.ResourceDownloadManager.SourceInfo info = new global::Common.Managers.ResourceDownloadManager.SourceInfo();
 			info.fileTemplate = "character_*.json";
 			info.localInitialFolder = "Characters";
 			info.localDownloadFolder = Application.persistentDataPath + "/Characters";
@@ -82,7 +82,7 @@ namespace Quest1.Character
 			return GetShortCharacterData (id, cacheTextures, resourceDownloadManagerUnity);
 		}
 
-		protected CharacterData GetCharacterData (string id, bool cacheTextures, Common.Managers.ResourceDownloadManagerUnity resMan) {
+		protected CharacterData GetCharacterData (string id, bool cacheTextures, global::Common.Managers.ResourceDownloadManagerUnity resMan) {
 			if (resMan == null) return null;
 			return new CharacterData (
 				id,
@@ -90,7 +90,7 @@ namespace Quest1.Character
 				resMan
 			);
 		}
-		protected ShortCharacterData GetShortCharacterData (string id, bool cacheTextures, Common.Managers.ResourceDownloadManagerUnity resMan) {
+		protected ShortCharacterData GetShortCharacterData (string id, bool cacheTextures, global::Common.Managers.ResourceDownloadManagerUnity resMan) {
 			if (resMan == null) return null;
 			
 			Texture2D icon = resMan.CreateTexture(SOURCE, id, "purchase_image", cacheTextures);
@@ -192,9 +192,9 @@ namespace Quest1.Character
 			protected string _id;
 
 			protected Dictionary<string, Texture2D> _textures;
-			protected Common.Managers.ResourceDownloadManagerUnity _resMan;
+			protected global::Common.Managers.ResourceDownloadManagerUnity _resMan;
 
-			public CharacterData(string id, Dictionary<string, Texture2D> textures, Common.Managers.ResourceDownloadManagerUnity resMan) {
+			public CharacterData(string id, Dictionary<string, Texture2D> textures, global::Common.Managers.ResourceDownloadManagerUnity resMan) {
 				_id = id;
 				_textures = textures;
 				_resMan = resMan;
@@ -239,7 +239,7 @@ namespace Quest1.Character
 		public class ShortCharacterData : CharacterData {
 			protected Texture2D _icon;
 
-			public ShortCharacterData(string id, Texture2D icon, Common.Managers.ResourceDownloadManagerUnity resMan)
+			public ShortCharacterData(string id, Texture2D icon, global::Common.Managers.ResourceDownloadManagerUnity resMan)
 				: base (id, null, resMan)
 			{
 				_textures = new Dictionary<string, Texture2D>();
