@@ -33,10 +33,11 @@ public abstract class GameTest : IDisposable
 		Host.Frame(0.02f);
 	}
 
-	public void Dispose ()
+	public virtual void Dispose ()
 	{
 		Application.LoadLevel("TestScene");
 		ResourceManagerBehaviour.resourceManager.StopToCheckNewConfig();
+		ResourceManagerBehaviour.resourceManager = null;
 		if (Directory.Exists(dataPath)) Directory.Delete(dataPath, true);
 	}
 
