@@ -23,6 +23,7 @@ namespace Quest1
 
 	        static string GetText(string key)
 	        {
+		        InitializeDictionary();
                 SystemLanguage systemLanguage = MessageDictionary.GetApplicationSystemLanguage();
 		        if(dictionary.ContainsKey(key))
 		        {

@@ -14,6 +14,10 @@ public class QuestionOldCheckButton : MonoBehaviour
 	void Start () {
         groupButtons.Add(gameObject);
 	}
+
+	void OnDestroy () {
+        groupButtons.Remove(gameObject);
+	}
 	
     public void Click()
     {
