@@ -93,7 +93,7 @@ namespace Quest1.GUI
 
         void UpdateBackgroundByChapter(SpriteRenderer s, ChapterManager.ChapterData chapterData)
         {
-
+            s.sprite = Resources.Load<Sprite>(chapterData.GetValue<string>("background", null));
         }
 
         void AddStars(GameObject btnObj, ChapterManager.ChapterData chapterData)
