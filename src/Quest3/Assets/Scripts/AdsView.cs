@@ -38,10 +38,14 @@ public class AdsView : MonoBehaviour
 
     private void CharacterFallDownHandler()
     {
+        eventTime = Time.timeSinceLevelLoad;
+        StartCoroutine(ShowShortAds());
     }
 
     private void TeleportHandler()
     {
+        eventTime = Time.timeSinceLevelLoad;
+        StartCoroutine(ShowDefaultAds());
     }
 
     private IEnumerator ShowDefaultAds()
