@@ -16,6 +16,8 @@ public class CanJumpPanel : MonoBehaviour {
 	void Start () {
 		image = GetComponent<Image>();
 		image.enabled = false;
+		CommonEvents.Jump += JumpHandler;
+		CommonEvents.GetJumpEnergy += JumpEnergyHandler;
 	}
 	
 	void OnDestroy () {
@@ -24,7 +26,7 @@ public class CanJumpPanel : MonoBehaviour {
 	}
 	
 	private void JumpEnergyHandler (int e) {
-		image.enabled = false;
+		image.enabled = true;
 		
 	}
 	
