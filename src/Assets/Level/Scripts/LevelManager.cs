@@ -127,7 +127,7 @@ namespace Quest1.Level
 		public List<LevelData> GetChapterLevelsData (string chapterId) {
 			List<LevelData> levels = new List<LevelData>();
 			foreach (string id in resourceDownloadManagerUnity.GetResourcesIDs(SOURCE)) {
-				if (id.StartsWith(chapterId + NUMBER_DELIMITER)) levels.Add(GetLevelData(id));
+				if (id.StartsWith(chapterId + NUMBER_DELIMITER)) levels.Add(new LevelData(id, resourceDownloadManagerUnity));
 			}
 			return levels;
 		}
@@ -135,7 +135,7 @@ namespace Quest1.Level
 		public long CoinsOverallCount { get {
 			long coins = 0;
 			foreach (string id in resourceDownloadManagerUnity.GetResourcesIDs(SOURCE)) {
-				coins += GetLevelData(id).CoinsUserMaxCount;
+				coins += new LevelData(id, resourceDownloadManagerUnity).CoinsUserMaxCount;
 			}
 			return coins;
 		} }
