@@ -225,14 +225,11 @@ namespace UnityEngine
 					Scene.Call((MonoBehaviour)this, value ? "OnEnable" : "OnDisable", null);
 			}
 		}
-
-		public bool isActiveAndEnabled { get { return enabledValue && gameObject.activeInHierarchy; } }
 	}
 
 	public sealed class Coroutine
 	{
-		internal readonly IEnumerator routine;
-		internal Coroutine (IEnumerator routine) { this.routine = routine; }
+		internal Coroutine () {}
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -245,12 +242,10 @@ namespace UnityEngine
 		public Coroutine StartCoroutine (IEnumerator routine)
 		{
 			if (routine.MoveNext()) coroutines.Add(routine);
-			return new Coroutine(routine);
+			return new Coroutine();
 		}
 
 		public void StopCoroutine (IEnumerator routine) { coroutines.Remove(routine); }
-		public void StopCoroutine (Coroutine routine) { coroutines.Remove(routine.routine); }
-		public void StopAllCoroutines () { coroutines.Clear(); }
 	}
 
 	public class Transform : Component, IEnumerable
