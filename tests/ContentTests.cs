@@ -178,6 +178,19 @@ public class ContentTests : GameTest
 	}
 
 	[Fact]
+	public void AnImageWhoseFolderCannotBeMadeFailsAndTheNextImageIsStillFetched ()
+	{
+		Json("/content/t_1.json", "{\"index_string\": \"a\", \"images\": {\"blocked\": \"file/icon.png\", \"icon\": \"icon.png\"}}");
+		served["/content/icon.png"] = png;
+		Directory.CreateDirectory(dataPath + "/t");
+		File.WriteAllText(dataPath + "/t/file", "");
+		Own("t_*.json", "None", Serve());
+		Check();
+		Assert.True(SpinWait.SpinUntil(() => { res.ReadNewConfigIfDownloaded(null, null); return Get<string>("a", "images_local/icon", null) != null; }, 5000));
+		Assert.Null(Get<string>("a", "images_local/blocked", null));
+	}
+
+	[Fact]
 	public void ParamsPersistAndADownloadedConfigIsRestoredFromThemAtTheNextStart ()
 	{
 		Json("/content/t_1.json", "{\"index_string\": \"a\", \"cost\": 5, \"name\": \"x\"}");

@@ -193,6 +193,64 @@ public class GameplayTests : GameTest
 	}
 
 	[Fact]
+	public void TheExitWinsTheLevelOnceTheDoorAndEngineWantTheKeyTheSawEndsTheRun ()
+	{
+		List<string> said = new List<string>();
+		ShowMessage += said.Add;
+		int[] raised = new int[4];
+		Teleport += () => raised[0]++;
+		KeyEngineCollider += () => raised[1]++;
+		SawTrigger += () => raised[2]++;
+		CharacterFallDown += () => raised[3]++;
+		BallMotion ball = Ball();
+		Collider door = Make<UnlockDoorDisappear, BoxCollider>((d, c) => d.tag = "Door");
+		Frames(1);
+		Enter(ball, door); Enter(ball, Touch("KeyEngine"));
+		True(door.gameObject.activeSelf);
+		Enter(ball, Touch("Key"));
+		Enter(ball, door); Enter(ball, Touch("KeyEngine"));
+		False(door.gameObject.activeSelf);
+		Collider exit = Object.Instantiate(Resources.Load<GameObject>("Prefabs/Game/NewElements/Teleport")).AddComponent<BoxCollider>();
+		Enter(ball, exit); Enter(ball, exit);
+		True(levelManager.IsLevelCompleted("1_1") && levelManager.IsLevelAvailable("1_2"));
+		Enter(ball, Object.Instantiate(Resources.Load<GameObject>("Prefabs/Game/NewElements/Saw")).AddComponent<BoxCollider>());
+		False(ball.gameObject.activeSelf);
+		Equal(new[] { 1, 1, 1, 1 }, raised);
+		Equal(new[] { MessageType.ClosedDoorNeedKey, MessageType.GetKey, MessageType.TeleportSuccess, MessageType.CharacterFallDown }.Select(MessageDictionary.GetMessage), said);
+	}
+
+	[Fact]
+	public void AfterTheLevelIsLeftItsCharacterNoLongerJumpsAndTheNextOneWaitsForEnergy ()
+	{
+		int jumps = 0;
+		Jump += () => jumps++;
+		CharacterJumpEnergieTrigger robot = Make<CharacterJumpEnergieTrigger>("Robot");
+		Frames(1);
+		Enter(robot, Touch("JumpEnergy1"));
+		Application.LoadLevel("GameScene");
+		Make<CharacterJumpEnergieTrigger>("Robot");
+		Frames(1);
+		False(CharacterJumpEnergieTrigger.HasJump);
+		OnGameTap();
+		Equal(1, jumps);
+	}
+
+	[Fact]
+	public void AfterTheExitOrAFallASwipeDoesNotRunTheRobotAgain ()
+	{
+		foreach (System.Action end in new System.Action[] { OnTeleport, OnCharacterFallDown })
+		{
+			Animator animator = Object.Instantiate(Resources.Load<GameObject>("Prefabs/Characters/Robot")).GetComponent<Animator>();
+			Frames(1);
+			end();
+			OnGameSwipe(SwipeType.Up);
+			Equal(0, animator.GetFloat("Speed"));
+			False(animator.GetComponent<CharacterController>().enabled);
+			Application.LoadLevel("GameScene");
+		}
+	}
+
+	[Fact]
 	public void RobotRuns ()
 	{
 		GameObject robot = Object.Instantiate(Resources.Load<GameObject>("Prefabs/Characters/Robot"));

@@ -352,6 +352,15 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
+	public void AfterTheLastChapterTheDailyChapterIsNotOpenedAsTheNextOne ()
+	{
+		ResourceManagerBehaviour.chapterManager.SetCurrentChapterID("5");
+		Win("5_8", 0);
+		Next();
+		Assert.Equal("LevelSelectScene", Scene);
+	}
+
+	[Fact]
 	public void TheCalendarLaysOutAMonthOfDailyLevelsBackToJune2016 ()
 	{
 		Win("day_1");

@@ -46,6 +46,7 @@ public class ServiceTests : GameTest
 	{
 		GameObject button = new GameObject("Button");
 		new GameObject("Lock").transform.parent = button.transform;
+		button.AddComponent<CharacterSelectionBoxButton>();
 		return Make<CharacterButtonsCreator>("Panel", p => p.CharacterPrefab = button);
 	}
 
@@ -262,6 +263,33 @@ public class ServiceTests : GameTest
 		Assert.Equal("PurchaseJumps", Application.loadedLevelName);
 		music.ClickShop1();
 		Assert.Equal("SelectCharacterScene", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void EachSettingsToggleFlipsItsOwnPref ()
+	{
+		PlayerPrefs.SetInt("MusicOn", 0);
+		SetingsCheckButton[] toggles = new[] { "SoundOn", "MusicOn" }.Select(p => Make<SetingsCheckButton>(p, b => { b.gameObject.AddComponent<Image>(); b.ParamName = p; })).ToArray();
+		Host.Frame(0.02f);
+		toggles[0].Click();
+		toggles[1].Click();
+		Assert.Equal(new[] { 0, 1 }, new[] { PlayerPrefs.GetInt("SoundOn"), PlayerPrefs.GetInt("MusicOn") });
+	}
+
+	[Fact]
+	public void ATapOnACharacterButtonPicksItOnlyWhenUnlocked ()
+	{
+		CharacterButtonsCreator panel = Panel();
+		Host.Frame(0.02f);
+		ResourceManagerBehaviour.characterManager.SetCharacterAvailable("2_1");
+		string picked = "";
+		foreach (string id in new[] { "3", "2_1" })
+		{
+			panel.transform.FindChild(id).gameObject.SendMessage("OnMouseUpAsButton");
+			panel.SetCurrentCharacter();
+			picked += ResourceManagerBehaviour.characterManager.GetCurrentCharacterID() + " ";
+		}
+		Assert.Equal("1 2_1 ", picked);
 	}
 
 	[Fact]

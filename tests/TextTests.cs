@@ -204,17 +204,15 @@ public class TextTests : GameTest
 	}
 
 	[Fact]
-	public void FpsIsLimitedAndShownEveryFiveSeconds ()
+	public void FpsIsLimitedAndShownEveryFrame ()
 	{
 		int target = Application.targetFrameRate;
 		Make<FPSLimiter>("Fps", l => l.MaxFps = 30);
 		Assert.Equal(30, Application.targetFrameRate);
 		Application.targetFrameRate = target;
 		Make<FPSViewer>("Fps");
-		Frames(240);
-		Assert.Equal(new[] { "FPS=0" }, shown.Distinct());
-		Frames(20);
-		Assert.Equal(new[] { "FPS=0", "FPS=51" }, shown.Distinct());
+		Frames(60);
+		Assert.Equal(new[] { "FPS=0", "FPS=52" }, shown.Distinct());
 	}
 
 	[Fact]

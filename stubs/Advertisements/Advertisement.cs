@@ -1,6 +1,6 @@
 // Stand-in for Unity Ads (UnityEngine.Advertisements), an ad service that is not rebuilt: no ad is shown;
-// it remembers the placements it was asked to show and answers a rewarded video with Finished unless a
-// test sets another result or an error.
+// it remembers the placements it was asked to show and, as nobody watched, answers a rewarded video with
+// Skipped unless a test's own call sets another result or an error.
 using System;
 using System.Collections.Generic;
 
@@ -17,7 +17,7 @@ namespace UnityEngine.Advertisements
 	{
 		// stand-in only: the placements shown, the next result, and an error the next Show raises
 		public static readonly List<string> shown = new List<string>();
-		public static ShowResult nextResult = ShowResult.Finished;
+		public static ShowResult nextResult = ShowResult.Skipped;
 		public static string nextError;
 
 		public static bool isInitialized { get; private set; }

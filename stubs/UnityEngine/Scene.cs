@@ -50,6 +50,8 @@ namespace UnityEngine
 					if (!b.destroyed && b.gameObject.activeInHierarchy && b.coroutines.Contains(routine) && !routine.MoveNext())
 						b.coroutines.Remove(routine);
 			}
+			foreach (MonoBehaviour b in all)
+				if (Runs(b) && b.started) Call(b, "OnGUI", null);
 			Input.EndFrame();
 		}
 

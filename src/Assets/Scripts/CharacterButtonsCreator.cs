@@ -26,6 +26,11 @@ namespace Quest1.GUI
                 btnObj.transform.parent = this.transform;
                 btnObj.transform.localPosition = new Vector3(i * width, 0, 0);
                 buttons[ids[i]] = btnObj;
+                var script = btnObj.GetComponent<CharacterSelectionBoxButton>();
+                if (script != null)
+                {
+                    script.CharacterID = ids[i];
+                }
                 UpdateLock(ids[i]);
             }
         }

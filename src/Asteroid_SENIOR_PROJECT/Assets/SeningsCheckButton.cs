@@ -11,7 +11,7 @@ public class SetingsCheckButton : MonoBehaviour
     public Sprite UnCheckedImageSprite;
 
     private Image image;
-    private static int paramValue;
+    private int paramValue;
 
 	// Use this for initialization
 	void Start ()

@@ -62,7 +62,7 @@ namespace Quest1.Level
 		public bool IsNextChapterAvaliable () {
 			List<string> ids = resourceDownloadManagerUnity.GetResourcesIDs(SOURCE);
 			int next = ids.IndexOf(GetCurrentChapterID()) + 1;
-			return next > 0 && next < ids.Count && IsChapterAvailable(ids[next]);
+			return next > 0 && next < ids.Count && ids[next] != LevelManager.DayLevelChapterPrefix && IsChapterAvailable(ids[next]);
 		}
 		public bool IsLastLevelInCurrentChapter (string levelId) {
 			int lastNumber = 0;

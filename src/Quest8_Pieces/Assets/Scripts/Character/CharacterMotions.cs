@@ -110,6 +110,7 @@ namespace Quest1.Character
 
         private void CanRun()
         {
+            if (disableSwipe) return;
             canRun = true;
 
             if (animator != null)

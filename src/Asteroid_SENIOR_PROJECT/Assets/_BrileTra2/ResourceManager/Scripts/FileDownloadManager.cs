@@ -124,10 +124,17 @@ namespace Common.Managers
 					_queue.RemoveAt(0);
 				}
 
-				if (info.createFolder)
-					Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(info.localPath)));
+				try
+				{
+					if (info.createFolder)
+						Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(info.localPath)));
 
-				info.success = ( ! info.overwrite && File.Exists(info.localPath)) || DownloadFile(info.uri, info.localPath);
+					info.success = ( ! info.overwrite && File.Exists(info.localPath)) || DownloadFile(info.uri, info.localPath);
+				}
+				catch (Exception)
+				{
+					info.success = false;
+				}
 
 				lock (_finished)
 					_finished.Enqueue(info);

@@ -13,7 +13,12 @@ namespace Quest1.Character {
 
 
 		void Start () {        
+            HasJump = false;
             CommonEvents.GameTap += JumpHandler;   
+		}
+
+		void OnDestroy () {
+            CommonEvents.GameTap -= JumpHandler;
 		}
 		
 		private void JumpHandler () {
