@@ -22,10 +22,24 @@ public class ContentTests : GameTest
 	HttpListener server;
 	int asked, all;
 	List<string> one = new List<string>();
-	ResourceDownloadManagerUnity res;
+	Checking res;
+	// a request for this path is held until it is released
+	string slow;
+	readonly ManualResetEventSlim held = new ManualResetEventSlim(), release = new ManualResetEventSlim();
+
+	class Checking : ResourceDownloadManagerUnity
+	{
+		// waits for the periodic check under way to end
+		public void Done ()
+		{
+			using (ManualResetEvent done = new ManualResetEvent(false))
+				if (_timer.Dispose(done)) done.WaitOne();
+		}
+	}
 
 	public override void Dispose ()
 	{
+		release.Set();
 		server?.Close();
 		if (Directory.Exists(shipped)) Directory.Delete(shipped, true);
 		base.Dispose();
@@ -45,6 +59,7 @@ public class ContentTests : GameTest
 			{
 				HttpListenerContext c = await server.GetContextAsync();
 				byte[] body;
+				if (c.Request.Url.AbsolutePath == slow) { held.Set(); release.Wait(); }
 				bool found = served.TryGetValue(c.Request.Url.AbsolutePath, out body);
 				c.Response.StatusCode = found ? 200 : 404;
 				if (found || served.TryGetValue("404", out body)) c.Response.OutputStream.Write(body);
@@ -65,18 +80,19 @@ public class ContentTests : GameTest
 
 	ResourceDownloadManagerUnity Own (string template, string initial = "None", string uri = null)
 	{
-		res = new ResourceDownloadManagerUnity();
+		res = new Checking();
 		res.AddSource(new ResourceDownloadManager.SourceInfo { name = "t", fileTemplate = template, localInitialFolder = initial, localDownloadFolder = dataPath + "/t", remoteFolderUri = uri });
 		return res;
 	}
 
-	// the periodic check: waits for the server to be asked (the check holds the sources while it fetches)
+	// the periodic check: waits for the server to be asked and the check to end
 	void Check ()
 	{
 		int before = asked;
 		res.StartToCheckNewConfig(0, 600000);
 		if (server == null || !server.IsListening) Thread.Sleep(300);
 		else Assert.True(SpinWait.SpinUntil(() => asked > before, 5000));
+		res.Done();
 		res.ReadNewConfigIfDownloaded(m => all++, (m, s) => one.Add(s));
 		res.StopToCheckNewConfig();
 	}
@@ -139,6 +155,24 @@ public class ContentTests : GameTest
 		Assert.Equal((2L, 1L, 3L, -1L), (Get("a", "n", 0L), Get("a", "m", 0L), Get("b", "n", 0L), Get("b", "k", -1L)));
 		Assert.Equal(new[] { "bg", "out" }, Get<Dictionary<string, object>>("a", "images", null).Keys);
 		Assert.Equal(2, all);
+	}
+
+	[Fact]
+	public void TheGameReadsOnWhileTheCheckWaitsForASlowServer ()
+	{
+		Json(slow = "/content/t_1.json", "{\"index_string\": \"a\"}");
+		Own("t_*.json", "None", Serve());
+		res.StartToCheckNewConfig(0, 600000);
+		Assert.True(held.Wait(5000));
+		Task read = Task.Run(() => res.ReadNewConfigIfDownloaded(null, null));
+		bool quick = read.Wait(2000);
+		release.Set();
+		Assert.True(quick);
+		Assert.Empty(res.GetResourcesIDs("t"));
+		res.Done();
+		res.ReadNewConfigIfDownloaded(null, null);
+		res.StopToCheckNewConfig();
+		Assert.Equal(new[] { "a" }, res.GetResourcesIDs("t"));
 	}
 
 	[Fact]

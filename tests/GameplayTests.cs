@@ -176,8 +176,9 @@ public class GameplayTests : GameTest
 		int keys = 0, teleported = 0;
 		GetKey += () => keys++;
 		CharacterTeleported += () => teleported++;
-		Enter(robot, Touch("Key"));
-		True(robot.HasKey && keys == 1);
+		Collider key = Touch("Key");
+		Enter(robot, key);
+		True(robot.HasKey && keys == 1 && !key.gameObject.activeSelf);
 		Transform head = GameObject.Find("key_head").transform;
 		Equal(level, head.parent);
 		Frames(1);

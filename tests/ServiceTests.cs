@@ -161,7 +161,7 @@ public class ServiceTests : GameTest
 	public void ARewardedVideoGrantsItsProductOnlyWhenFinished ()
 	{
 		PurchaseManager iap = Make<PurchaseManager>("UnityIAP");
-		GetByRewardVideo video = Make<GetByRewardVideo>("Video", v => { v.IAP = iap; v.ProductId = "no_ads"; });
+		GetByRewardVideo video = Make<GetByRewardVideo>("Video", v => { v.IAP = iap; v.CharacterId = ""; v.ProductId = "no_ads"; });
 		Host.Frame(0.02f);
 		string bought = null;
 		CommonEvents.PurchaseEvent += id => bought = id;
@@ -209,7 +209,9 @@ public class ServiceTests : GameTest
 		Make<SocialGameInit>("Social");
 		Host.Frame(0.02f);
 		Assert.True(manager.isSignedIn);
-		Assert.Equal(new long[] { 3 }, PlayGamesPlatform.Instance.scores["LEADERBOARD_ID_PLACEHOLDER"]);
+		Make<SocialGameInit>("Social");
+		Host.Frame(0.02f);
+		Assert.Equal(new long[] { 3, 3 }, PlayGamesPlatform.Instance.scores["LEADERBOARD_ID_PLACEHOLDER"]);
 
 		manager.SignOut();
 		Assert.False(manager.isSignedIn);
@@ -219,7 +221,7 @@ public class ServiceTests : GameTest
 		PlayGamesPlatform.signInAccepted = true;
 		Assert.False(manager.isSignedIn);
 		Assert.Null(PlayGamesPlatform.Instance.shownLeaderboard);
-		Assert.Single(PlayGamesPlatform.Instance.scores["LEADERBOARD_ID_PLACEHOLDER"]);
+		Assert.Equal(2, PlayGamesPlatform.Instance.scores["LEADERBOARD_ID_PLACEHOLDER"].Count);
 	}
 
 	[Fact]

@@ -204,15 +204,17 @@ public class TextTests : GameTest
 	}
 
 	[Fact]
-	public void FpsIsLimitedAndShownEveryFrame ()
+	public void FpsIsLimitedAndShownInEveryFifthSecond ()
 	{
 		int target = Application.targetFrameRate;
 		Make<FPSLimiter>("Fps", l => l.MaxFps = 30);
 		Assert.Equal(30, Application.targetFrameRate);
 		Application.targetFrameRate = target;
 		Make<FPSViewer>("Fps");
-		Frames(60);
-		Assert.Equal(new[] { "FPS=0", "FPS=52" }, shown.Distinct());
+		Frames(245);
+		Assert.Equal(new[] { "FPS=0" }, shown.Distinct());
+		Frames(15);
+		Assert.Equal(new[] { "FPS=0", "FPS=51" }, shown.Distinct());
 	}
 
 	[Fact]
@@ -249,5 +251,6 @@ public class TextTests : GameTest
 		Assert.Equal(new Rect(0, 0, 128, 71), bar.textureRect);
 		Assert.Same(sprite.texture, half.texture);
 		Assert.Equal(100, half.pixelsPerUnit);
+		Assert.Equal(sprite.bounds.center, half.bounds.center);
 	}
 }

@@ -150,10 +150,12 @@ namespace UnityEngine
 	}
 
 	// java/util/Locale only: getDefault is .NET's CurrentUICulture, US is en-US,
-	// getDisplayLanguage names the language in English, as Java does for Locale.US
-	public class AndroidJavaObject
+	// getDisplayLanguage names the language in English, as Java does for Locale.US; Dispose lets the reference go
+	public class AndroidJavaObject : IDisposable
 	{
 		internal CultureInfo locale;
+
+		public void Dispose () { locale = null; }
 
 		public T Call<T> (string methodName, params object[] args)
 		{

@@ -40,8 +40,9 @@ public class Battery : MonoBehaviour
                 image.sprite = Charge1;
                 break;
             case 0:
+                if (image.sprite != Charge0)
+                    CommonEvents.OnShowMessage("Батарейка села...");
                 image.sprite = Charge0;
-                CommonEvents.OnShowMessage("Батарейка села...");
                 break;
         }
     }

@@ -53,6 +53,7 @@ public class SocialGameManager {
     /// </summary>
     public void SignIn(Action<bool> callback) {
         if (isSignedIn) {
+            callback(true);
             return;
         }                
         Social.localUser.Authenticate(success => {

@@ -8,8 +8,8 @@ namespace Common.Utils
         {
             var crop = Sprite.Create(
                        sourceSprite.texture,
-                       new Rect(0.0f, 0.0f, spriteWidth * percent, spriteHeight),
-                       sourceSprite.bounds.min,
+                       new Rect(sourceSprite.textureRect.x, sourceSprite.textureRect.y, spriteWidth * percent, spriteHeight),
+                       new Vector2(-sourceSprite.bounds.min.x / sourceSprite.bounds.size.x, -sourceSprite.bounds.min.y / sourceSprite.bounds.size.y),
                        sourceSprite.pixelsPerUnit);
             return crop;
         }

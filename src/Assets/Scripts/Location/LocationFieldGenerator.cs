@@ -92,7 +92,8 @@ namespace Quest1.Location
 		}
 
 		private GameObject LoadObjectAndSetParent( string loadPath ) {
-			var obj = (GameObject)Instantiate( Resources.Load<GameObject>(loadPath) );
+			GameObject prefab = Resources.Load<GameObject>(loadPath);
+			var obj = prefab == null ? null : (GameObject)Instantiate( prefab );
 			
 			if (obj == null) {
 				throw new ArgumentNullException("Can't find prefab " + loadPath);

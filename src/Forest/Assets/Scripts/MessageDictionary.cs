@@ -124,6 +124,9 @@ namespace Quest1.GUI
             AndroidJavaObject defaultLocale = locale.CallStatic<AndroidJavaObject>("getDefault");
             AndroidJavaObject usLocale = locale.GetStatic<AndroidJavaObject>("US");
             string systemLanguage = defaultLocale.Call<string>("getDisplayLanguage", usLocale);
+            usLocale.Dispose();
+            defaultLocale.Dispose();
+            locale.Dispose();
             SystemLanguage result;
             try
             {

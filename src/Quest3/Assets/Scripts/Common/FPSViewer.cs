@@ -28,11 +28,11 @@ namespace Quest1.Common
 
             if ((int) Time.timeSinceLevelLoad%5 == 0)
             {
-                OnGUI();
+                ShowFPS();
             }
         }
 
-        void OnGUI()
+        void ShowFPS()
         {
             CommonEvents.OnShowMessage("FPS=" + lastFPS);
         }

@@ -35,7 +35,7 @@ public class GetByRewardVideo : MonoBehaviour
         switch (result)
         {
                 case ShowResult.Finished:
-                    if (CharacterId != null)
+                    if (!string.IsNullOrEmpty(CharacterId))
                     {
                         ResourceManagerBehaviour.characterManager.SetCharacterAvailable(CharacterId);
                         ChsPanel.EnableCharacter(CharacterId);

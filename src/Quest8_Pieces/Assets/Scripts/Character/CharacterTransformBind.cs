@@ -26,6 +26,11 @@ namespace Quest1.Character
             CommonEvents.RobotTeleportDisappearEvent += FinalHandler;
         }
 
+        void OnDestroy()
+        {
+            CommonEvents.RobotTeleportDisappearEvent -= FinalHandler;
+        }
+
         void Update()
         {
             SetupOffset();

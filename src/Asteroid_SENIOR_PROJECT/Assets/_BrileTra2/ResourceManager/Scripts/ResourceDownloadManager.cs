@@ -668,20 +668,23 @@ namespace Common.Managers
 
 		private void TimerCallback (object state)
 		{
+			// the sources and their last indexes are taken under the lock, the files are fetched outside it
+			SourceInfo[] sources;
 			lock (_sourceList)
+				sources = _sourceList.ToArray();
+
+			// go through all sources
+			foreach (SourceInfo s in sources)
 			{
-				// go through all sources
-				foreach (SourceInfo s in _sourceList)
-				{
-					// get last source index
-					int index = 0;
+				// get last source index
+				int index = 0;
+				lock (_sourceList)
 					if (_lastSourceIndexes.ContainsKey(s.name))
 						index = _lastSourceIndexes[s.name];
 
-					// check for new file
-					if (CheckNewConfig (s, index + 1))
-						_anyNewConfigDownloaded = true;
-				}
+				// check for new file
+				if (CheckNewConfig (s, index + 1))
+					_anyNewConfigDownloaded = true;
 			}
 		}
 

@@ -169,6 +169,7 @@ namespace Quest1.Character {
 				needHideDirection = true;
 				return;
 			}
+			needHideDirection = false;
 			
 			direction = direction.normalized*direction.magnitude*impulseCoef;
 			if (direction.magnitude > maxImpulse) {

@@ -30,8 +30,8 @@ namespace Quest1.Character {
                   CommonEvents.OnShowMessage(Quest1.GUI.MessageDictionary.GetMessage(Quest1.GUI.MessageType.GetKey));
 
             }
-            if (gameObject.CompareTag("Key")) {
-					gameObject.SetActive(false);
+            if (otherObj.gameObject.CompareTag("Key")) {
+					otherObj.gameObject.SetActive(false);
             }
 
         }
