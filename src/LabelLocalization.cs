@@ -82,23 +82,23 @@ namespace Quest1
 		        dictionary = new Dictionary<string, Dictionary<SystemLanguage,string>>();
 
 
-		        string buttonKey_Sound = "Music";
+		        string buttonKey_Music = "Music";
+		        Dictionary<SystemLanguage,string> texts_Musicbutton = new Dictionary<SystemLanguage, string>();
+		        texts_Musicbutton.Add(SystemLanguage.English,buttonKey_Music);
+		        texts_Musicbutton.Add(SystemLanguage.Russian, "Музыка");
+		        texts_Musicbutton.Add(SystemLanguage.German, "Musik");
+		        texts_Musicbutton.Add(SystemLanguage.French, "Musique");
+		        texts_Musicbutton.Add(SystemLanguage.Italian, "Musica");
+		        dictionary.Add(buttonKey_Music,texts_Musicbutton);
+
+		        string buttonKey_Sound = "Sound";
 		        Dictionary<SystemLanguage,string> texts_Soundbutton = new Dictionary<SystemLanguage, string>();
 		        texts_Soundbutton.Add(SystemLanguage.English,buttonKey_Sound);
-		        texts_Soundbutton.Add(SystemLanguage.Russian, "Музыка");
-		        texts_Soundbutton.Add(SystemLanguage.German, "Musik");
-		        texts_Soundbutton.Add(SystemLanguage.French, "Musique");
-		        texts_Soundbutton.Add(SystemLanguage.Italian, "Musica");
+		        texts_Soundbutton.Add(SystemLanguage.Russian, "Звуки");
+		        texts_Soundbutton.Add(SystemLanguage.German, "Sound");
+		        texts_Soundbutton.Add(SystemLanguage.French, "Son");
+		        texts_Soundbutton.Add(SystemLanguage.Italian, "Suono");
 		        dictionary.Add(buttonKey_Sound,texts_Soundbutton);
-
-		        string buttonKey_Vibro = "Sound";
-		        Dictionary<SystemLanguage,string> texts_Vibrobutton = new Dictionary<SystemLanguage, string>();
-		        texts_Vibrobutton.Add(SystemLanguage.English,buttonKey_Vibro);
-		        texts_Vibrobutton.Add(SystemLanguage.Russian, "Звуки");
-		        texts_Vibrobutton.Add(SystemLanguage.German, "Sound");
-		        texts_Vibrobutton.Add(SystemLanguage.French, "Son");
-		        texts_Vibrobutton.Add(SystemLanguage.Italian, "Suono");
-		        dictionary.Add(buttonKey_Vibro,texts_Vibrobutton);
 		
 		        string buttonKeyMail = "Mail";
 		        Dictionary<SystemLanguage,string> textsMail = new Dictionary<SystemLanguage, string>();
@@ -136,14 +136,14 @@ namespace Quest1
 		        textsMenuButton.Add(SystemLanguage.Italian, "Menù");
 		        dictionary.Add(menuButtonKey,textsMenuButton);
 		
-		        string buttonKey_Share = "Leaderboard";
-		        Dictionary<SystemLanguage,string> texts_Sharebutton = new Dictionary<SystemLanguage, string>();
-		        texts_Sharebutton.Add(SystemLanguage.English,buttonKey_Share);
-		        texts_Sharebutton.Add(SystemLanguage.Russian, "Доска почета");
-		        texts_Sharebutton.Add(SystemLanguage.German, "Leader");
-		        texts_Sharebutton.Add(SystemLanguage.French, "Leaderboard");
-		        texts_Sharebutton.Add(SystemLanguage.Italian, "Classifica");
-		        dictionary.Add(buttonKey_Share,texts_Sharebutton);
+		        string buttonKey_Leaderboard = "Leaderboard";
+		        Dictionary<SystemLanguage,string> texts_Leaderboardbutton = new Dictionary<SystemLanguage, string>();
+		        texts_Leaderboardbutton.Add(SystemLanguage.English,buttonKey_Leaderboard);
+		        texts_Leaderboardbutton.Add(SystemLanguage.Russian, "Доска почета");
+		        texts_Leaderboardbutton.Add(SystemLanguage.German, "Leader");
+		        texts_Leaderboardbutton.Add(SystemLanguage.French, "Leaderboard");
+		        texts_Leaderboardbutton.Add(SystemLanguage.Italian, "Classifica");
+		        dictionary.Add(buttonKey_Leaderboard,texts_Leaderboardbutton);
 
             string buttonKey_Cancel = "Cancel";
             Dictionary<SystemLanguage, string> texts_Cancelbutton = new Dictionary<SystemLanguage, string>();

@@ -45,7 +45,7 @@ public class GoogleAnaliticsProvider : IAnaliticProvider
 {
     private GoogleAnalyticsV3 _googleAnalytics;
     
-    private GoogleAnalyticsV3 Instace
+    private GoogleAnalyticsV3 Instance
     {
         get
         {
@@ -74,7 +74,7 @@ public class GoogleAnaliticsProvider : IAnaliticProvider
     {
         try
         {
-            Instace.LogEvent(category, action, label, value);
+            Instance.LogEvent(category, action, label, value);
         }
         catch
         {
@@ -85,7 +85,7 @@ public class GoogleAnaliticsProvider : IAnaliticProvider
     {
         try
         {
-            Instace.LogScreen(title);
+            Instance.LogScreen(title);
         }
         catch
         {
@@ -96,7 +96,7 @@ public class GoogleAnaliticsProvider : IAnaliticProvider
     {
         try
         {
-            Instace.LogTiming(timingCategory, timingInterval, timingName, timingLabel);
+            Instance.LogTiming(timingCategory, timingInterval, timingName, timingLabel);
         }
         catch
         {

@@ -34,25 +34,25 @@ public class CalendarDatesPanel : MonoBehaviour {
         MonthText2.GetComponent<Text>().text = curMonth.ToString("MMMM yyyy");
 
         var dayLevels = Quest1.ResourceManagerBehaviour.levelManager.GetLevelsByMonthIDs(curMonth);
-        DateTime firstDayOfMonth = curMonth.AddDays(-curMonth.Day + 1);
-        int fromSaturday = (int) firstDayOfMonth.DayOfWeek;
+        DateTime day = curMonth.AddDays(-curMonth.Day + 1);
+        int currentColumn = (int) day.DayOfWeek;
         int maxCols = 7;
         int currentRow = 0;
-        while (firstDayOfMonth.Month == curMonth.Month)
+        while (day.Month == curMonth.Month)
         {
             GameObject dayObj = null;            
-            if (dayLevels.ContainsKey(firstDayOfMonth.Date))
+            if (dayLevels.ContainsKey(day.Date))
             {
-                string dayLevelId = dayLevels[firstDayOfMonth.Date];
+                string dayLevelId = dayLevels[day.Date];
                 if (Quest1.ResourceManagerBehaviour.levelManager.IsLevelCompleted(dayLevelId))
                 {
                     dayObj = (GameObject)GameObject.Instantiate(CompletedDateButton, new Vector3(0, 0, 0), Quaternion.identity);
                 }
-                else if (firstDayOfMonth.Date == DateTime.Now.Date)
+                else if (day.Date == DateTime.Now.Date)
                 {
                     dayObj = (GameObject)GameObject.Instantiate(TodayDateButton, new Vector3(0, 0, 0), Quaternion.identity);
                 }
-                else if (firstDayOfMonth > DateTime.Now.Date)
+                else if (day > DateTime.Now.Date)
                 {
                     dayObj = (GameObject)GameObject.Instantiate(DisableDateButton, new Vector3(0, 0, 0), Quaternion.identity);
                 }
@@ -73,18 +73,18 @@ public class CalendarDatesPanel : MonoBehaviour {
             }
                         
             dayObj.transform.SetParent(this.gameObject.transform);
-            int posX = (fromSaturday - 3) * 90;
+            int posX = (currentColumn - 3) * 90;
             int posY = -30 - currentRow*72;
             dayObj.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(posX, posY, 0);
             dayObj.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
-            dayObj.GetComponentInChildren<Text>().text = firstDayOfMonth.Day.ToString();
-            fromSaturday++;
-            if (fromSaturday >= maxCols)
+            dayObj.GetComponentInChildren<Text>().text = day.Day.ToString();
+            currentColumn++;
+            if (currentColumn >= maxCols)
             {
-                fromSaturday = 0;
+                currentColumn = 0;
                 currentRow = currentRow + 1;
             }
-            firstDayOfMonth = firstDayOfMonth.AddDays(1);
+            day = day.AddDays(1);
         }
     }
 

@@ -22,14 +22,14 @@ public class GetByRewardVideo : MonoBehaviour
     }
     public void ShowAd()
     {
-        var so = new ShowOptions {resultCallback = AdCallbackhanler};
+        var so = new ShowOptions {resultCallback = AdCallbackHandler};
         if (Advertisement.isInitialized && Advertisement.IsReady("rewardedVideo"))
         {
             Advertisement.Show("rewardedVideo", so);
         }
     }
 
-    private void AdCallbackhanler(ShowResult result)
+    private void AdCallbackHandler(ShowResult result)
     {
         string type = "Finished";
         switch (result)

@@ -118,8 +118,8 @@ namespace Quest1.Character {
 
 			canRun = true;
 			if (rigidBody != null) rigidBody.useGravity = true;
-			SphereCollider sw = gameObject.GetComponent<SphereCollider>();
-			if (sw != null) sw.enabled = true;
+			SphereCollider sphereCollider = gameObject.GetComponent<SphereCollider>();
+			if (sphereCollider != null) sphereCollider.enabled = true;
 		}
 
 		void HandleGameSwipe (Vector3 direction) {

@@ -37,9 +37,9 @@ namespace Quest1.Character {
 
             if (otherObj.gameObject.CompareTag ("JumpEnergy1")
                 && gameObject.CompareTag ("Player")) {
-                     BallOnFireController BOB = gameObject.GetComponent<BallOnFireController> ();
-                     if (BOB != null) {
-                         BOB.DestroyBall (gameObject);
+                     BallOnFireController ballOnFire = gameObject.GetComponent<BallOnFireController> ();
+                     if (ballOnFire != null) {
+                         ballOnFire.DestroyBall (gameObject);
                      }
             }
         }

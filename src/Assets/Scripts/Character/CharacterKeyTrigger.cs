@@ -14,12 +14,12 @@ namespace Quest1.Character {
 			Debug.Log(string.Format("OnTriggerEnter {0} with {1}", gameObject.name, otherObj.gameObject.name));
             if (otherObj.gameObject.CompareTag ("Key")) {
                   GameObject keyOnCharacterPrefab = Resources.Load("Prefabs/Characters/KeyGoldOnCharacter") as GameObject;
-                  GameObject kay = (GameObject)GameObject.Instantiate(keyOnCharacterPrefab);
-                  if (kay != null) {
-                     kay.name = KeyOnCharacterName;
-                     kay.transform.parent = gameObject.transform.parent;
-                     kay.transform.localPosition = gameObject.transform.localPosition + new Vector3(0,1,0);
-                     CharacterTransformBind ctb = kay.GetComponent<CharacterTransformBind>();
+                  GameObject keyOnCharacter = (GameObject)GameObject.Instantiate(keyOnCharacterPrefab);
+                  if (keyOnCharacter != null) {
+                     keyOnCharacter.name = KeyOnCharacterName;
+                     keyOnCharacter.transform.parent = gameObject.transform.parent;
+                     keyOnCharacter.transform.localPosition = gameObject.transform.localPosition + new Vector3(0,1,0);
+                     CharacterTransformBind ctb = keyOnCharacter.GetComponent<CharacterTransformBind>();
                      if (ctb) {
                         ctb.characterContainer = gameObject.transform.parent;
                         ctb.character = gameObject.transform;

@@ -15,19 +15,19 @@ namespace Quest1.Location
 				FloorTileWallAdder.Reload();
 
 				if (location_data != null) {
-					List<object> probable_field = location_data.GetValue("field/cells", (List<object>)null);
+					List<object> field_cells = location_data.GetValue("field/cells", (List<object>)null);
 
-					if (probable_field != null) {
+					if (field_cells != null) {
 						List<GameObject> cell_list = new List<GameObject>();
 
-						foreach(object cell in probable_field) {
+						foreach(object cell in field_cells) {
 							if (cell is Dictionary<string, object>) {
 
 								Dictionary<string, object> cell_object = (Dictionary<string, object>)cell;
 
 								double x = global::Common.Managers.ResourceDownloadManager.GetValueDouble(cell_object, "x", 0);
-								double y = global::Common.Managers.ResourceDownloadManager.GetValueDouble(cell_object, "z", 0);
-								double z = global::Common.Managers.ResourceDownloadManager.GetValueDouble(cell_object, "y", 0);
+								double z = global::Common.Managers.ResourceDownloadManager.GetValueDouble(cell_object, "z", 0);
+								double y = global::Common.Managers.ResourceDownloadManager.GetValueDouble(cell_object, "y", 0);
 								double r = global::Common.Managers.ResourceDownloadManager.GetValueDouble(cell_object, "r", 0);
 								bool s = global::Common.Managers.ResourceDownloadManager.GetValueDouble(cell_object, "s", 0) == 1;
 
@@ -41,8 +41,8 @@ namespace Quest1.Location
 									if (new_cell != null) {
 										cell_list.Add(new_cell);
 
-										new_cell.transform.position = new Vector3((float)x, (float)z, (float) y);
-										RotateContanerObject( new_cell, new Vector3(0, (float)r, 0) );
+										new_cell.transform.position = new Vector3((float)x, (float)y, (float) z);
+										RotateContainerObject( new_cell, new Vector3(0, (float)r, 0) );
 
 										LocationCellParams cell_params = new_cell.GetComponent<LocationCellParams>();
 										if (cell_params != null) {
@@ -78,7 +78,7 @@ namespace Quest1.Location
 			}
 		}
 
-		private void RotateContanerObject ( GameObject parent, Vector3 v ) {
+		private void RotateContainerObject ( GameObject parent, Vector3 v ) {
 			GameObject container = parent;
 			
 			foreach( Transform o in parent.transform ) {

@@ -24,32 +24,32 @@ namespace Quest1.GUI
             
             if (levelData != null)
             {
-                long iocnsCount = levelData.CoinsCount;
+                long coinsCount = levelData.CoinsCount;
                 long coinsUserMaxCount = levelData.CoinsUserMaxCount;
 
-                if (iocnsCount != 0)
+                if (coinsCount != 0)
                 {
-                    float offset = width / iocnsCount;
+                    float offset = width / coinsCount;
 
-                    for (int i = 0; i < iocnsCount; i++)
+                    for (int i = 0; i < coinsCount; i++)
                     {
-                        GameObject coinAbsence;
+                        GameObject coin;
 
                         if (coinsUserMaxCount > i)
                         {
-                            coinAbsence = Instantiate(CoinPrefab);
+                            coin = Instantiate(CoinPrefab);
                         }
                         else
                         {
-                            coinAbsence = Instantiate(CoinAbsencePrefab);
+                            coin = Instantiate(CoinAbsencePrefab);
                         }
 
-                        if (coinAbsence != null)
+                        if (coin != null)
                         {
-                            coinAbsence.transform.parent = this.transform;
+                            coin.transform.parent = this.transform;
 
-                            coinAbsence.transform.localScale = new Vector3(coef, coef, coef);
-                            coinAbsence.transform.localPosition = new Vector3((i - (iocnsCount - 1) / 2) * offset - (iocnsCount % 2 == 0 ? offset / 2 : 0), -0.15f, -0.5f);
+                            coin.transform.localScale = new Vector3(coef, coef, coef);
+                            coin.transform.localPosition = new Vector3((i - (coinsCount - 1) / 2) * offset - (coinsCount % 2 == 0 ? offset / 2 : 0), -0.15f, -0.5f);
                         }
                     }
                 }
