@@ -21,15 +21,12 @@ public class AssetManager {
 	}
 
 	public static int GetJumpsCount () {
-		var hash = PlayerPrefs.HasKey("JumpsCount");
-
-		if (!hash) {
+		if (!PlayerPrefs.HasKey("JumpsCount")) {
 			PlayerPrefs.SetInt("JumpsCount", 5);
 			PlayerPrefs.Save();
 		}
 
-		int count = PlayerPrefs.GetInt("JumpsCount");
-		return count;
+		return PlayerPrefs.GetInt("JumpsCount");
 	}
 
 	public static void UseJump () {

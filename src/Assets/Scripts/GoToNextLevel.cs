@@ -23,7 +23,7 @@ public class GoToNextLevel : MonoBehaviour {
 		
 		if (!IsQuestionScene && !IsUnlockScene && !IsNewElementScene)
 		{
-            int curLevelIndex = (curLevelId)[2] - '0';
+            int curLevelIndex = curLevelId[2] - '0';
             string nextLevelId = curLevelId.Substring(0, 2) + (curLevelIndex + 1).ToString();
 
             if (curLevelId.Contains("1_") && Quest1.GUI.NewElements.LevelHasNewElement(nextLevelId)) 

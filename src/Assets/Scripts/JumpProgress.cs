@@ -25,8 +25,7 @@ public class JumpProgress : MonoBehaviour
 
         for (int i = 0; i <= 100; i++)
         {
-            var sprite = SpriteUtils.GetCropSpriteWidthByPercent(defaultSprite, (float) i/100.0f, 512, 71);
-            ProgressSprites[i] = sprite;
+            ProgressSprites[i] = SpriteUtils.GetCropSpriteWidthByPercent(defaultSprite, i/100.0f, 512, 71);
         }
     }
 

@@ -21,7 +21,6 @@ public class WorldMapProgressBar : MonoBehaviour {
         
 	// Use this for initialization
 	void Start () {
-        ChapterManager.ChapterData chpData = ResourceManagerBehaviour.chapterManager.GetChapterData(chapterId);
         if (!ResourceManagerBehaviour.levelManager.IsLevelCompleted(chapterId + "_1"))
         {
             p1.GetComponent<Image>().sprite = BallDisable;

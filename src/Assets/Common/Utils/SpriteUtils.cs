@@ -6,12 +6,11 @@ namespace Common.Utils
     {
         public static Sprite GetCropSpriteWidthByPercent(Sprite sourceSprite, float percent, int spriteWidth, int spriteHeight)
         {
-            var crop = Sprite.Create(
+            return Sprite.Create(
                        sourceSprite.texture,
                        new Rect(sourceSprite.textureRect.x, sourceSprite.textureRect.y, spriteWidth * percent, spriteHeight),
                        new Vector2(-sourceSprite.bounds.min.x / sourceSprite.bounds.size.x, -sourceSprite.bounds.min.y / sourceSprite.bounds.size.y),
                        sourceSprite.pixelsPerUnit);
-            return crop;
         }
 
         public static Sprite GetCropSpriteWidthByPercent(Sprite sourceSprite, float percent)

@@ -14,7 +14,7 @@ namespace Quest1.Character {
 			Debug.Log(string.Format("OnTriggerEnter {0} with {1}", gameObject.name, otherObj.gameObject.name));
             if (otherObj.gameObject.CompareTag ("Key")) {
                   GameObject keyOnCharacterPrefab = Resources.Load("Prefabs/Characters/KeyGoldOnCharacter") as GameObject;
-                  GameObject keyOnCharacter = (GameObject)GameObject.Instantiate(keyOnCharacterPrefab);
+                  GameObject keyOnCharacter = GameObject.Instantiate(keyOnCharacterPrefab);
                   if (keyOnCharacter != null) {
                      keyOnCharacter.name = KeyOnCharacterName;
                      keyOnCharacter.transform.parent = gameObject.transform.parent;

@@ -25,7 +25,7 @@ namespace Quest1.Character
                     Pack.SetActive(false);
                 }
 
-                var koeff = (float)Screen.width / (float)Screen.height;
+                var koeff = (float)Screen.width / Screen.height;
                 Debug.Log("koeff=" + koeff);
                 if (koeff>1.66)
                 {
@@ -49,7 +49,7 @@ namespace Quest1.Character
 
         private void UnlimJumpHandler()
         {
-            Pack.SetActive(IsPackButton ? false : true);
+            Pack.SetActive(!IsPackButton);
         }
     }
 }

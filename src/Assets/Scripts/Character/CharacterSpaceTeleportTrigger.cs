@@ -10,9 +10,7 @@ namespace Quest1.Character
             {
                 Vector3 offset = Level.SpaceTeleport.GetNewPositionByCurrentTeleport(otherObj.gameObject, gameObject.transform.localPosition);
 
-                var s = gameObject.transform.localPosition;
-
-                gameObject.transform.localPosition = s + offset;
+                gameObject.transform.localPosition += offset;
 
                 CommonEvents.OnCharacterTeleported();
             }

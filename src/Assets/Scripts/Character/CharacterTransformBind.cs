@@ -78,7 +78,7 @@ namespace Quest1.Character
 
         private void FinalHandler()
         {
-            CameraStartPosition = new Vector3(CameraStartPosition.x + 2, CameraStartPosition.y + -1, CameraStartPosition.z + -2);
+            CameraStartPosition = new Vector3(CameraStartPosition.x + 2, CameraStartPosition.y - 1, CameraStartPosition.z - 2);
             cameraFinalUp = true;
             cameraKoeff = 0.99f;
 

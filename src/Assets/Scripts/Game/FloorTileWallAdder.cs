@@ -70,7 +70,7 @@ public class FloorTileWallAdder : MonoBehaviour {
 	}
 
 	private void CreateWall ( int angle ) {
-		GameObject wall = (GameObject)Instantiate( 
+		GameObject wall = Instantiate( 
 			Resources.Load<GameObject>("Prefabs/Game/Floor1/FloorWall1") );
 
 		wall.transform.parent = gameObject.transform;

@@ -93,7 +93,7 @@ namespace Quest1.Location
 
 		private GameObject LoadObjectAndSetParent( string loadPath ) {
 			GameObject prefab = Resources.Load<GameObject>(loadPath);
-			var obj = prefab == null ? null : (GameObject)Instantiate( prefab );
+			var obj = prefab == null ? null : Instantiate( prefab );
 			
 			if (obj == null) {
 				throw new ArgumentNullException("Can't find prefab " + loadPath);

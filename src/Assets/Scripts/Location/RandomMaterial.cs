@@ -5,7 +5,7 @@ public class RandomMaterial : MonoBehaviour {
 	public float RandomValue;
 
 	void Start () {
-		MeshRenderer renderer = (MeshRenderer)transform.GetComponent<MeshRenderer>();
+		MeshRenderer renderer = transform.GetComponent<MeshRenderer>();
 
 		if (Random.value > RandomValue) {
 			renderer.material = material2;

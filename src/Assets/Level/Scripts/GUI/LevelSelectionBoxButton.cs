@@ -38,7 +38,7 @@ namespace Quest1.GUI
             first = false;
 
             animator = gameObject.GetComponent<Animator>();
-            animationSpeed = 0.35f + (Random.Range(0, 100) / 300f); ;
+            animationSpeed = 0.35f + (Random.Range(0, 100) / 300f);
             animator.speed = animationSpeed;
             mesh = gameObject.GetComponent<MeshRenderer>();
 
