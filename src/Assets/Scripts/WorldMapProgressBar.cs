@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Quest1.Level;
 using Quest1;
 
 public class WorldMapProgressBar : MonoBehaviour {
